@@ -1,0 +1,6 @@
+public enum MoveDir {
+	Up,
+	Down,
+	Left,
+	Right
+}

@@ -1,0 +1,7 @@
+public enum PlayerStateToAnimation {
+	Idle,
+	Idle2,
+	Run,
+	Die,
+	Win
+}
