@@ -125,11 +125,11 @@ public static class Host
 		Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
 		List<GameObject> live = Scene().ToList();
 		foreach (GameObject panel in panels.Where(p => live.Contains(p)))
-			Console.WriteLine("panel " + panel.name);
+			Console.WriteLine("panel " + panel.name + (panel.GetComponent<GAui>() == null ? "" : panel.GetComponent<GAui>().isIn ? " in" : " out"));
 		foreach (GameObject go in live)
 		{
 			Text text = go.GetComponent<Text>();
-			if (text != null) Console.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " / "));
+			if (text != null && text.text != "") Console.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " / "));
 			Button button = go.GetComponent<Button>();
 			if (button != null) Console.WriteLine("button " + go.name + " " + go.GetComponent<Image>()?.sprite?.name + (button.enabled ? "" : " off"));
 			if (go.layer == Scenes.StageLayer) Console.WriteLine("stage " + go.name + " " + Tint(go));
@@ -142,8 +142,9 @@ public static class Host
 
 	static string State(GameObject go)
 	{
+		PlayerController player = go.GetComponent<PlayerController>();
 		Animator animator = go.GetComponent<Animator>();
-		return animator == null ? "" : " " + animator.state;
+		return player != null ? " " + player.PlayerStateToAnimation : animator == null ? "" : " " + animator.state;
 	}
 
 	static string Tint(GameObject stage)

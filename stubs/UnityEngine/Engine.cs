@@ -37,6 +37,8 @@ namespace UnityEngine
         // The host's part: reset everything between runs, then step frames.
         internal static void Reset()
         {
+            foreach (GameObject go in objects.ToArray())
+                if (go.transform.parent == null) DestroyNow(go);
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
