@@ -163,6 +163,7 @@ public static class Scenes
 		{
 			GameObject star = Make<GAui>("star" + i, p.win.transform).gameObject;
 			manager.stars.Add(star);
+			Host.panels.Add(star);
 		}
 		p.win.AddComponent<GAui>();
 		p.pause.AddComponent<GAui>();
