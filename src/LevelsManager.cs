@@ -536,6 +536,7 @@ public class LevelsManager : MonoBehaviour
             solveTime = GameManager.Data.Levels[GameManager.Data.CurrentLevelID].TargetTime;
             labels.targetTime.color = Color.white;
             StopCoroutine("BlinkTimer");
+            blinkTimer = false;
         }
         if (panels.gameOver.activeSelf)
         {
@@ -670,6 +671,7 @@ public class LevelsManager : MonoBehaviour
                 solveTime = GameManager.Data.Levels[GameManager.Data.CurrentLevelID].TargetTime;
                 labels.targetTime.color = Color.white;
                 StopCoroutine("BlinkTimer");
+                blinkTimer = false;
             }
             tileManager.ResetTile();
             // Pending Invokes such as banner hide or help timers are cancelled first; Resume and
@@ -946,8 +948,8 @@ public class LevelsManager : MonoBehaviour
         if (byTime && !GameManager.Data.IsPathComplete)
         {
             labels.targetTime.text = FloatToTime(solveTime, "#00:00");
-            // Below 10 seconds the timer starts blinking once; blinkTimer is never cleared here,
-            // so a refill through restart or hint does not start it again.
+            // Below 10 seconds the timer starts blinking once; a refill through restart or hint
+            // clears blinkTimer, so it starts again.
             if (solveTime <= 10.0f && !blinkTimer)
             {
                 StartCoroutine("BlinkTimer");

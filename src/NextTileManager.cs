@@ -60,7 +60,7 @@ public void ReceiveMove(Transform _tile)
 		currentMoves = GameManager.Data.Moves;
 
 		// The freeze counter changes only when this tile is the one moved; it freezes at 0 and
-		// unfreezes once undo brings it back to its start value.
+		// unfreezes when undo takes it back from 0.
 		if (isToFreeze && _tile == transform)
 		{
 
@@ -70,7 +70,7 @@ public void ReceiveMove(Transform _tile)
 					GetComponent<TileMovement>().FreezeTile();
 			}else{
 				toFreezeMoves += 1;
-				if (toFreezeMoves == _toFreezeMoves)
+				if (toFreezeMoves == 1)
 					GetComponent<TileMovement>().UnFreezeTile();
 			}
 		}
