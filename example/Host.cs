@@ -19,6 +19,7 @@ public static class Host
 	public static void Boot()
 	{
 		Engine.Reset();
+		PlayerPrefs.Reload();
 		Engine.frameTime = 1f / FramesPerSecond;
 		SceneManager.AddToBuild("Intro", Scenes.Intro);
 		SceneManager.AddToBuild("World", Scenes.World);

@@ -45,14 +45,8 @@ public class iTween : MonoBehaviour
     private float fromAlpha;
     private float toAlpha;
 
-    /// <summary>The alpha a colour or camera-fade tween holds now (nothing is drawn).</summary>
-    public float alpha { get; private set; } = 1f;
-
-    /// <summary>The camera fade's amount (0 clear, 1 covered); 0 while there is no fade object.</summary>
-    public static float cameraFadeAmount
-    {
-        get { return cameraFadeObject ? cameraFadeValue : 0f; }
-    }
+    // The alpha a colour or camera-fade tween holds now (nothing is drawn).
+    private float alpha = 1f;
 
     /// <summary>
     /// Moves to "position", to "x"/"y"/"z" (the other coordinates kept) or through "path" in

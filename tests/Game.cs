@@ -19,7 +19,6 @@ public sealed class Game : IDisposable
 	{
 		Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
-		PlayerPrefs.Reload();
 		GameManager.Data = new GameAA();
 		TileManager.path = new List<Vector3>();
 		GoogleIAB.testPays = false;
@@ -27,7 +26,6 @@ public sealed class Game : IDisposable
 		FacebookAndroid.testPostId = null;
 		AdsManager.isAdAvailable = false;
 		I2.Loc.LocalizationManager.CurrentLanguage = "English";
-		UnityEngine.Random.InitState(7);
 		Console.SetOut(output);
 		Host.Boot();
 	}

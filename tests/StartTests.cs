@@ -93,12 +93,11 @@ public class StartTests
 		string saved = JsonUtility.ToJson(GameManager.Data);
 		DataManager.Save();
 		GameManager.Data = new GameAA();
-		PlayerPrefs.Reload();
 		DataManager.Load();
 		Assert.Equal(saved, JsonUtility.ToJson(GameManager.Data));
 		Assert.Equal(18, GameManager.Data.Levels.Count);
 
-		PlayerPrefs.DeleteAll();
+		System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", game.Folder + "-empty");
 		GameManager.Data.AvailableHints = 9;
 		DataManager.Load();
 		Assert.Equal(9, GameManager.Data.AvailableHints);

@@ -125,15 +125,12 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        internal bool isPlaying;
-
         public void Play()
         {
-            isPlaying = clip != null;
-            if (isPlaying) Speak(clip);
+            if (clip != null) Speak(clip);
         }
 
-        public void Stop() => isPlaying = false;
+        public void Stop() { }
 
         public void PlayOneShot(AudioClip oneShot)
         {

@@ -41,12 +41,11 @@ namespace UnityEngine
     // An axis-aligned box on the transform; tiles only turn in quarter turns.
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         internal void Bounds(out Vector3 min, out Vector3 max)
         {
-            Vector3 c = transform.TransformPoint(center);
+            Vector3 c = transform.position;
             Vector3 s = transform.lossyScale;
             Vector3 half = new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), Math.Abs(size.z * s.z)) * 0.5f;
             Vector3 turned = transform.rotation * half;

@@ -11,7 +11,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, string> floats = new Dictionary<string, string>();
-            public Dictionary<string, int> ints = new Dictionary<string, int>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -20,6 +19,7 @@ namespace UnityEngine
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
+        // Read from the file on first use, and again when the folder changes or the host starts anew.
         static Store Current
         {
             get
@@ -27,8 +27,7 @@ namespace UnityEngine
                 string path = FilePath;
                 if (store == null || loadedFrom != path)
                 {
-                    store = File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : null;
-                    store = store ?? new Store();
+                    store = File.Exists(path) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(path)) : new Store();
                     loadedFrom = path;
                 }
                 return store;
@@ -38,67 +37,32 @@ namespace UnityEngine
         internal static void Reload()
         {
             store = null;
-            loadedFrom = null;
         }
 
-        static void Remove(string key)
-        {
-            Store s = Current;
-            s.floats.Remove(key);
-            s.ints.Remove(key);
-            s.strings.Remove(key);
-        }
-
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-
-        public static float GetFloat(string key, float defaultValue) =>
-            Current.floats.TryGetValue(key, out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
+        // Floats are kept as round-trip text, so a saved value reads back exactly.
+        public static float GetFloat(string key) =>
+            Current.floats.TryGetValue(key, out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : 0f;
 
         public static void SetFloat(string key, float value)
         {
-            Remove(key);
+            Current.strings.Remove(key);
             Current.floats[key] = value.ToString("R", CultureInfo.InvariantCulture);
         }
 
-        public static int GetInt(string key) => GetInt(key, 0);
-
-        public static int GetInt(string key, int defaultValue) =>
-            Current.ints.TryGetValue(key, out int v) ? v : defaultValue;
-
-        public static void SetInt(string key, int value)
-        {
-            Remove(key);
-            Current.ints[key] = value;
-        }
-
-        public static string GetString(string key) => GetString(key, "");
-
-        public static string GetString(string key, string defaultValue) =>
-            Current.strings.TryGetValue(key, out string v) ? v : defaultValue;
+        public static string GetString(string key) => Current.strings.TryGetValue(key, out string v) ? v : "";
 
         public static void SetString(string key, string value)
         {
-            Remove(key);
+            Current.floats.Remove(key);
             Current.strings[key] = value ?? "";
         }
 
-        public static bool HasKey(string key)
-        {
-            Store s = Current;
-            return s.floats.ContainsKey(key) || s.ints.ContainsKey(key) || s.strings.ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            loadedFrom = FilePath;
-        }
+        public static bool HasKey(string key) => Current.floats.ContainsKey(key) || Current.strings.ContainsKey(key);
 
         public static void Save()
         {
-            Store s = Current;
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(s, Formatting.Indented));
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Current, Formatting.Indented));
         }
     }
 }
