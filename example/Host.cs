@@ -134,6 +134,8 @@ public static class Host
 			Button button = go.GetComponent<Button>();
 			if (button != null) Console.WriteLine("button " + go.name + " " + go.GetComponent<Image>()?.sprite?.name + (button.enabled ? "" : " off"));
 			if (go.layer == Scenes.StageLayer) Console.WriteLine("stage " + go.name + " " + Tint(go));
+			if (go.GetComponent<Renderer>()?.sharedMaterial?.shader?.name == "Transparent/Diffuse")
+				Console.WriteLine("ghost " + go.transform.root.name + " " + Position(go.transform.position));
 			if (go.GetComponent<NextTileManager>() != null || go.GetComponent<PlayerController>() != null || go.GetComponent<Pickup>() != null)
 				Console.WriteLine("piece " + go.name + " " + Position(go.transform.position) + State(go));
 		}

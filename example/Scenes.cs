@@ -80,7 +80,8 @@ public static class Scenes
 		WorldCameraManager.WorldPanels p = manager.panels;
 		WorldCameraManager.WorldButtons b = manager.uibuttons;
 		WorldCameraManager.WorldLabels l = manager.labels;
-		p.config.AddComponent<GAui>();
+		foreach (GameObject panel in new[] { p.top, p.bottom, p.preview, p.config, p.shop, p.rate })
+			panel.AddComponent<GAui>();
 		Under(p.config, p.props, p.credits, b.configClose);
 		Under(p.props, b.music, b.shadow, b.language, b.credits, l.shadowSupport);
 		Under(p.credits, b.backCredits);
@@ -165,9 +166,8 @@ public static class Scenes
 			manager.stars.Add(star);
 			Host.panels.Add(star);
 		}
-		p.win.AddComponent<GAui>();
-		p.pause.AddComponent<GAui>();
-		p.stageLevel.AddComponent<GAui>();
+		foreach (GameObject panel in new[] { p.win, p.pause, p.hint, p.stageLevel, p.gameOver, p.ad, p.help, p.warning })
+			panel.AddComponent<GAui>();
 		Under(bars.target, l.targetMoves);
 		Under(bars.time, l.targetTime);
 		Under(bars.stars, l.stars);
@@ -255,11 +255,13 @@ public static class Scenes
 		PoolManager.Pools.Create("Audio").Add(OneShot(null));
 	}
 
+	// A tile: its collider on the root, its look on a child, as the hint's ghost keeps only the children.
 	static GameObject Prefab(string name)
 	{
-		GameObject prefab = GameObject.CreatePrimitive(PrimitiveType.Cube);
-		prefab.name = name;
+		GameObject prefab = new GameObject(name);
 		prefab.SetActive(false);
+		prefab.AddComponent<BoxCollider>();
+		Make<Renderer>("Mesh", prefab.transform);
 		return prefab;
 	}
 

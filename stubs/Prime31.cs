@@ -24,12 +24,11 @@ namespace Prime31
     public class GoogleSkuInfo
     {
         public string productId;
-        public string title;
         public string price;
 
         public override string ToString()
         {
-            return "<GoogleSkuInfo> productId: " + productId + ", title: " + title + ", price: " + price;
+            return "<GoogleSkuInfo> productId: " + productId + ", price: " + price;
         }
     }
 

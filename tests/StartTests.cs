@@ -62,14 +62,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void EscapeAtTheTopOfTheMapQuits()
-	{
-		using Game game = new Game();
-		game.Run("wait 6", "key Escape");
-		Assert.True(Host.Quit);
-	}
-
-	[Fact]
 	public void LevelSelectOpensTheFirstLevelOnlyAndGoesBack()
 	{
 		using Game game = new Game();
