@@ -112,4 +112,49 @@ public class LevelTests
 		Assert.Contains("text winTargetMoves: -", win);
 		Assert.Equal(3, Props("Level-0-3").Stars);
 	}
+
+	[Fact]
+	public void StarsFollowMovesAgainstTheTargetAndTheBestIsKept()
+	{
+		using Game game = new Game();
+		game.Play("Level-0-2", () =>
+		{
+			Game.Unlock("Level-0-2");
+			GameManager.Data.Levels.Find(l => l.Name == "Level-0-2").TargetMoves = 3;
+			GameManager.Data.LevelProps[0].Stars = 3;
+			GameManager.Data.LevelProps[0].BestMoves = 3;
+		});
+		string win = game.Run("swipe 2 1 Up", "wait 1", "swipe 2 2 Down", "wait 1") + game.Solve("Level-0-2") + game.Run("wait 25", "show");
+		Assert.Contains("panel star2 in", win);
+		Assert.DoesNotContain("star3", win);
+		Assert.DoesNotContain("medalPanel", win);
+		Assert.Contains("text winBestMoves: 3", win);
+		Assert.Equal(3, Props("Level-0-2").Stars);
+
+		using Game first = new Game();
+		first.Play("Level-0-2", () => Game.Unlock("Level-0-2"));
+		first.Run("swipe 2 1 Up", "wait 1", "swipe 2 2 Down", "wait 1");
+		win = first.Solve("Level-0-2") + first.Run("wait 25", "show");
+		Assert.Contains("panel star1 in", win);
+		Assert.DoesNotContain("star2", win);
+		Assert.Contains("text winBestMoves: 4", win);
+		Assert.Equal(1, Props("Level-0-2").Stars);
+	}
+
+	[Fact]
+	public void AfterTheLastLevelTheStageIsCompletedAndALockedStageGoesBackToLevelSelect()
+	{
+		using Game game = new Game();
+		game.Play("Level-0-16", () => Game.Unlock("Level-0-16"));
+		game.Solve("Level-0-16");
+		Assert.Contains("scene World", game.Run("wait 25", "click next", "wait 4", "show"));
+		Assert.True(GameManager.Data.Stages[0].Completed);
+		Assert.True(GameManager.Data.Stages[1].Unlock);
+
+		using Game locked = new Game();
+		locked.Play("Level-1-1");
+		locked.Solve("Level-1-1");
+		Assert.Contains("scene LevelSelect", locked.Run("wait 25", "click next", "wait 4", "show"));
+		Assert.Null(GameManager.Data.LevelProps.Find(p => p.Name == "Level-1-2"));
+	}
 }
