@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,23 +17,6 @@ public static class Scenes
 	static readonly string[] Languages = { "English", "Spanish", "Portuguese", "Russian", "French", "German", "Italian", "Chinese", "Korean", "Japanese", "Arabic", "Armenian" };
 	static readonly string[] StageNames = { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z", "AA", "AB" };
 
-	// One entry of the level data file, as a level object's TileEditor holds it.
-	class LevelEntry
-	{
-		public string name;
-		public int minMoves;
-		public float solveTime;
-		public bool isStarMode;
-		public Vector3 camPosition;
-		public List<TileData> tiles;
-		public List<TileHint> hints;
-	}
-
-	static List<LevelEntry> ReadLevels()
-	{
-		return JsonConvert.DeserializeObject<List<LevelEntry>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "levels.json")));
-	}
-
 	public static void Intro()
 	{
 		new GameObject("GameSetup").AddComponent<GameSetup>();
@@ -43,16 +27,9 @@ public static class Scenes
 		manager.audios.tictac.name = "TicTac";
 		manager.oneShotPrefab = OneShot(audio.transform);
 		new GameObject("Pupul").AddComponent<Pupul>();
-		foreach (LevelEntry level in ReadLevels())
-		{
-			TileEditor editor = new GameObject(level.name).AddComponent<TileEditor>();
-			editor.minMoves = level.minMoves;
-			editor.solveTime = level.solveTime;
-			editor.isStarMode = level.isStarMode;
-			editor.camPosition = level.camPosition;
-			editor.tiles = level.tiles;
-			editor.hints = level.hints;
-		}
+		// Each entry of the level data file holds a level object's name and its TileEditor's values.
+		foreach (JObject level in JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "levels.json"))))
+			JsonConvert.PopulateObject(level.ToString(), new GameObject().AddComponent<TileEditor>());
 	}
 
 	public static void World()
@@ -192,12 +169,12 @@ public static class Scenes
 		b.undo.onClick.AddListener(tiles.Undo);
 
 		HandManager hand = new GameObject("Hand").AddComponent<HandManager>();
-		foreach (LevelEntry level in ReadLevels().Where(e => e.name == "Level-0-1" || e.name == "Level-0-2"))
+		foreach (Level level in GameManager.Data.Levels.Where(e => e.Name == "Level-0-1" || e.Name == "Level-0-2"))
 		{
-			Vector3 from = level.tiles[level.hints[0].tileID].pos + Vector3.up;
-			MoveDir dir = level.hints[0].dir;
+			Vector3 from = level.Tiles[level.Hints[0].tileID].pos + Vector3.up;
+			MoveDir dir = level.Hints[0].dir;
 			Vector3 step = dir == MoveDir.Up ? Vector3.forward : dir == MoveDir.Down ? Vector3.back : dir == MoveDir.Left ? Vector3.left : Vector3.right;
-			hand.levels.Add(new HandManager.HandLevel { level = level.name, from = from, to = from + step });
+			hand.levels.Add(new HandManager.HandLevel { level = level.Name, from = from, to = from + step });
 		}
 
 		Pools(tiles.transform.position);

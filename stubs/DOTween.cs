@@ -31,11 +31,7 @@ namespace DG.Tweening
             points[0] = target.position;
             path.CopyTo(points, 1);
 
-            distances = new float[points.Length];
-            for (int i = 1; i < points.Length; i++)
-            {
-                distances[i] = distances[i - 1] + Vector3.Distance(points[i - 1], points[i]);
-            }
+            distances = iTween.Distances(points);
         }
 
         internal bool active { get; private set; } = true;
@@ -79,12 +75,12 @@ namespace DG.Tweening
             float p = done ? 1f : elapsed / duration;
 
             Vector3 before = target.position;
-            Vector3 now = PointAt(p);
+            Vector3 now = iTween.PointAt(points, distances, p);
             target.position = now;
 
             if (lookAt)
             {
-                Vector3 direction = PointAt(Mathf.Min(1f, p + lookAhead)) - now;
+                Vector3 direction = iTween.PointAt(points, distances, Mathf.Min(1f, p + lookAhead)) - now;
                 direction.y = 0f;
                 if (direction.sqrMagnitude < 1e-10f)
                 {
@@ -102,28 +98,6 @@ namespace DG.Tweening
                 Kill();
                 if (onComplete != null) onComplete();
             }
-        }
-
-        /// <summary>The point at fraction p of the path's length; at 1 exactly the last point.</summary>
-        private Vector3 PointAt(float p)
-        {
-            int last = points.Length - 1;
-            if (p >= 1f) return points[last];
-
-            float total = distances[last];
-            if (p <= 0f || total <= 0f) return points[0];
-
-            float d = p * total;
-            for (int i = 1; i <= last; i++)
-            {
-                if (d <= distances[i])
-                {
-                    float segment = distances[i] - distances[i - 1];
-                    float f = segment > 0f ? (d - distances[i - 1]) / segment : 1f;
-                    return Vector3.Lerp(points[i - 1], points[i], f);
-                }
-            }
-            return points[last];
         }
     }
 

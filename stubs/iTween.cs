@@ -77,11 +77,7 @@ public class iTween : MonoBehaviour
 
         iTween tween = Launch(target, Kind.Move, args);
         tween.points = route.ToArray();
-        tween.distances = new float[tween.points.Length];
-        for (int i = 1; i < tween.points.Length; i++)
-        {
-            tween.distances[i] = tween.distances[i - 1] + Vector3.Distance(tween.points[i - 1], tween.points[i]);
-        }
+        tween.distances = Distances(tween.points);
         tween.duration = Duration(args, tween.distances[tween.distances.Length - 1]);
     }
 
@@ -270,7 +266,7 @@ public class iTween : MonoBehaviour
         switch (kind)
         {
             case Kind.Move:
-                transform.position = PointAt(p);
+                transform.position = PointAt(points, distances, p);
                 break;
 
             case Kind.Rotate:
@@ -288,8 +284,19 @@ public class iTween : MonoBehaviour
         }
     }
 
-    /// <summary>The point at fraction p of the route's length.</summary>
-    private Vector3 PointAt(float p)
+    /// <summary>The cumulative length of a route at each of its points.</summary>
+    internal static float[] Distances(Vector3[] points)
+    {
+        float[] distances = new float[points.Length];
+        for (int i = 1; i < points.Length; i++)
+        {
+            distances[i] = distances[i - 1] + Vector3.Distance(points[i - 1], points[i]);
+        }
+        return distances;
+    }
+
+    /// <summary>The point at fraction p of the route's length; at 1 exactly the last point.</summary>
+    internal static Vector3 PointAt(Vector3[] points, float[] distances, float p)
     {
         int last = points.Length - 1;
         if (p >= 1f) return points[last];

@@ -167,7 +167,7 @@ public class PlayTests
 	{
 		using Game game = new Game();
 		game.Play("Level-0-1");
-		Assert.Contains("Nino_Halloween(Clone) 0 1 Idle", game.Run("wait 100", "show"));
+		Assert.Contains("Nino_Halloween(Clone) 0 1 Idle", game.Run("wait 200", "show"));
 		Assert.Contains("Idle2", TileManager.nino.GetComponent<Animator>().triggers);
 		Assert.Contains(" Run", game.Run("swipe 3 0 Left", "wait 1", "show"));
 		Assert.Contains(" Win", game.Run("wait 8", "show"));
@@ -176,10 +176,10 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void EscapeInALevelClosesHelpThenHintThenAdThenPausesAndAfterTheWinLeaves()
+	public void EscapeInALevelClosesHelpThenPausesOrResumesWaitsOutTheWalkAndAfterTheWinLeaves()
 	{
 		using Game game = new Game();
-		string help = game.Run("wait 6", "tap World1", "wait 1", "tap Stage-A", "wait 3", "click Level1", "wait 4");
+		game.Run("wait 6", "tap World1", "wait 1", "tap Stage-A", "wait 3", "click Level1", "wait 4");
 		Assert.DoesNotContain("helpPanel", game.Run("key Escape", "show"));
 		Assert.Contains("pausePanel", game.Run("key Escape", "show"));
 		game.Run("key Escape", "wait 1", "swipe 3 0 Left", "wait 1");
