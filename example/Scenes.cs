@@ -71,7 +71,6 @@ public static class Scenes
 		store.loading = p.loading;
 		store.hints = Make<Text>("hints", p.shop.transform);
 		store.facebook = Make<Button>("facebook", p.shop.transform).gameObject;
-		store.facebook.AddComponent<Text>();
 		foreach (int amount in new[] { 5, 15, 40 })
 			store.iaps.Add(Item("hints." + amount, "buyHints" + amount, p.shop.transform, amount));
 		store.iaps.Add(Item("com.pepeline.adfree", "adFree", p.shop.transform, 0));
