@@ -162,32 +162,29 @@ namespace UnityEngine
             if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, "OnEnable");
         }
 
+        // The object and those of its descendants whose own flags are on come alive or go out together.
         internal static void ActivationChanged(GameObject go, bool nowLive)
         {
             if (building || go.destroyed) return;
-            foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
+            foreach (Component c in go.components.ToArray())
             {
-                if (t.gameObject != go && !t.gameObject.activeSelf) continue;
-                foreach (Component c in t.gameObject.components.ToArray())
+                if (!(c is Behaviour b)) continue;
+                if (nowLive) Awaken(b);
+                else if (b.awoken && b.enabled)
                 {
-                    if (!(c is Behaviour b)) continue;
-                    if (nowLive) Awaken(b);
-                    else if (b.awoken && b.enabled)
-                    {
-                        Call(b, "OnDisable");
-                        coroutines.RemoveAll(co => co.owner == b);
-                    }
+                    Call(b, "OnDisable");
+                    coroutines.RemoveAll(co => co.owner == b);
                 }
             }
+            foreach (Transform child in go.transform.children.ToArray())
+                if (child.gameObject.activeSelf) ActivationChanged(child.gameObject, nowLive);
         }
 
         // Awake and OnEnable for what a scene builder made, once all its Inspector values are set.
         internal static void AwakenAll()
         {
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.activeInHierarchy)
-                    foreach (Component c in go.components.ToArray())
-                        if (c is Behaviour b && !b.awoken) Awaken(b);
+            foreach (Behaviour b in LiveBehaviours())
+                if (!b.awoken) Awaken(b);
         }
 
         internal static void SendToAll(string name, object arg)
@@ -321,10 +318,7 @@ namespace UnityEngine
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Value is Component c) Remap(c, map);
             building = wasBuilding;
-            if (!building && copy.activeInHierarchy)
-                foreach (Transform t in copy.GetComponentsInChildren<Transform>())
-                    foreach (Component c in t.gameObject.components.ToArray())
-                        if (c is Behaviour b) Awaken(b);
+            if (copy.activeInHierarchy) ActivationChanged(copy, true);
             return copy;
         }
 
