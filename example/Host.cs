@@ -124,10 +124,10 @@ public static class Host
 	static void Show()
 	{
 		Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
-		List<GameObject> live = Scene().ToList();
-		foreach (GameObject panel in panels.Where(p => live.Contains(p)))
+		panels.RemoveAll(p => p == null);
+		foreach (GameObject panel in panels.Where(p => p.activeInHierarchy))
 			Console.WriteLine("panel " + panel.name + (panel.GetComponent<GAui>() == null ? "" : panel.GetComponent<GAui>().isIn ? " in" : " out"));
-		foreach (GameObject go in live)
+		foreach (GameObject go in Scene())
 		{
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.text != "") Console.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " / "));
