@@ -275,8 +275,8 @@ public class WorldCameraManager : MonoBehaviour {
 
     private void Rate() {
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.puzzlegame");
-        GameManager.Data.RateTime = -99999;
         CloseRatePanel();
+        GameManager.Data.RateTime = -99999;
     }
 
     /// <summary>

@@ -72,7 +72,8 @@ public class MapTests
 		GameManager.Data.RateTime = 10;
 		game.Run("tap World1", "wait 1", "tap Stage-A", "wait 3", "click back", "wait 3");
 		Assert.Contains("Open URL", game.Run("click rate", "wait 1"));
-		Assert.DoesNotContain("ratePanel", game.Run("show"));
+		for (int visit = 0; visit < 11; visit++)
+			Assert.DoesNotContain("ratePanel", game.Run("tap World1", "wait 1", "tap Stage-A", "wait 3", "click back", "wait 3", "show"));
 	}
 
 	[Fact]
