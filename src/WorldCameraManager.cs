@@ -646,7 +646,7 @@ public class WorldCameraManager : MonoBehaviour {
             // On Escape, the first match wins: close the preview, leave a zoomed-in world, close
             // any open panel, clear the more-apps flag, and only then quit.
             if (panels.preview.activeSelf) {
-                panels.preview.SetActive(false);
+                ClosePreviewPanel();
             } else if (!animator.GetCurrentAnimatorStateInfo(0).IsName("Init")) {
                 Back();
             } else if (panels.config.activeSelf || panels.shop.activeSelf || panels.rate.activeSelf) {

@@ -90,7 +90,11 @@ public class MapTests
 	{
 		using Game game = new Game();
 		game.Run("wait 6", "tap World1", "wait 1", "tap Stage-B", "wait 1");
-		Assert.DoesNotContain("previewPanel", game.Run("key Escape", "show"));
+		Assert.DoesNotContain("previewPanel", game.Run("key Escape", "wait 1", "show"));
+		string next = game.Run("tap Stage-C", "wait 1", "show");
+		Assert.Contains("text stageName: Stage C", next);
+		Assert.Contains("Complete stage B to open", next);
+		game.Run("key Escape", "wait 1");
 		Assert.True(Camera.main.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("World1"));
 		game.Run("key Escape", "wait 1");
 		Assert.True(Camera.main.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Init"));
