@@ -56,7 +56,7 @@ public class StartTests
 		Assert.Contains("text stageName: Stage B", preview);
 		Assert.Contains("text stageDesc: Complete stage A to open this stage", preview);
 
-		game.Run("key Escape", "key Escape", "wait 1");
+		game.Run("key Escape", "wait 1", "key Escape", "wait 1");
 		Assert.True(Camera.main.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Init"));
 		Assert.Contains("scene LevelSelect", game.Run("tap World1", "wait 1", "tap Stage-A", "wait 3", "show"));
 	}
