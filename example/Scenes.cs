@@ -34,6 +34,7 @@ public static class Scenes
 
 	public static void World()
 	{
+		IAPManager store = new GameObject("Store").AddComponent<IAPManager>();
 		GameObject cam = Camera(new Vector3(0, 20, 0), 6f);
 		Animator animator = cam.AddComponent<Animator>();
 		animator.state = "Init";
@@ -66,7 +67,6 @@ public static class Scenes
 		Under(p.preview, b.preview, b.unlock, b.previewClose, l.stageName, l.stageDesc);
 		Under(p.rate, b.rate, b.closeRate);
 
-		IAPManager store = new GameObject("Store").AddComponent<IAPManager>();
 		store.panelIAP = p.shop;
 		store.loading = p.loading;
 		store.hints = Make<Text>("hints", p.shop.transform);
@@ -89,7 +89,7 @@ public static class Scenes
 				manager.buttons.Add(stage.transform);
 			}
 		}
-		foreach (GameObject panel in new[] { p.preview, p.config, p.shop, p.rate, p.loading, p.credits, p.startHere })
+		foreach (GameObject panel in new[] { p.preview, p.config, p.rate, p.loading, p.credits, p.startHere })
 			panel.SetActive(false);
 	}
 

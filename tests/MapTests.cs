@@ -60,6 +60,29 @@ public class MapTests
 	}
 
 	[Fact]
+	public void AStartWithAdFreeOwnedShowsItTickedAndTheOtherItemsStillGoToBilling()
+	{
+		string folder;
+		using (Game first = new Game())
+		{
+			folder = first.Folder;
+			first.Run("wait 6");
+			GameManager.Data.AdFree = true;
+			DataManager.Save();
+		}
+		using Game game = new Game(folder);
+		string shop = game.Run("wait 6", "click shop", "wait 1", "show");
+		Assert.Contains("button adFree  off", shop);
+		Assert.Contains("text adFree: ✔", shop);
+		foreach (string item in new[] { "buyHints5", "buyHints15", "buyHints40" })
+			Assert.Contains("purchaseFailedEvent", game.Run("click " + item));
+		FacebookAndroid.testPostId = "post";
+		game.Run("click facebook");
+		Assert.Equal(1, GameManager.Data.AvailableHints);
+		Assert.Contains("purchaseFailedEvent", game.Run("click closeShop", "wait 1", "tap World1", "wait 1", "tap Stage-B", "wait 1", "click unlock"));
+	}
+
+	[Fact]
 	public void TheEleventhVisitAsksForARating()
 	{
 		using Game game = new Game();
