@@ -53,6 +53,18 @@ public sealed class Game : IDisposable
 		return printed + (GameManager.Data.IsPaused ? Run("click helpClose", "wait 1") : "");
 	}
 
+	// Plays a first start, then starts the program again over the same save folder.
+	public static Game Restarted(Action<Game> first)
+	{
+		string folder;
+		using (Game game = new Game())
+		{
+			folder = game.Folder;
+			first(game);
+		}
+		return new Game(folder);
+	}
+
 	public static void Unlock(string level)
 	{
 		GameManager.Data.LevelProps.Add(new LevelProps { Name = level, LevelUnlock = true });

@@ -62,15 +62,12 @@ public class MapTests
 	[Fact]
 	public void AStartWithAdFreeOwnedShowsItTickedAndTheOtherItemsStillGoToBilling()
 	{
-		string folder;
-		using (Game first = new Game())
+		using Game game = Game.Restarted(first =>
 		{
-			folder = first.Folder;
 			first.Run("wait 6");
 			GameManager.Data.AdFree = true;
 			DataManager.Save();
-		}
-		using Game game = new Game(folder);
+		});
 		string shop = game.Run("wait 6", "click shop", "wait 1", "show");
 		Assert.Contains("button adFree  off", shop);
 		Assert.Contains("text adFree: ✔", shop);

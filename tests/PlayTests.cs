@@ -190,15 +190,12 @@ public class PlayTests
 	[Fact]
 	public void ProgressAndSettingsSurviveARestartOfTheProgram()
 	{
-		string folder;
-		using (Game game = new Game())
+		using Game later = Game.Restarted(game =>
 		{
-			folder = game.Folder;
 			game.Play("Level-0-1");
 			game.Solve("Level-0-1");
 			game.Run("wait 25", "click levelSelect", "wait 3", "click back", "wait 3", "click config", "click music", "click language");
-		}
-		using Game later = new Game(folder);
+		});
 		LevelProps first = GameManager.Data.LevelProps.Find(p => p.Name == "Level-0-1");
 		Assert.True(first.LevelComplete);
 		Assert.Equal(3, first.Stars);

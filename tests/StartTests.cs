@@ -23,16 +23,13 @@ public class StartTests
 	[Fact]
 	public void LaterStartLoadsTheSaveAndGainsWorldSeven()
 	{
-		string folder;
-		using (Game first = new Game())
+		using Game later = Game.Restarted(first =>
 		{
-			folder = first.Folder;
 			first.Run("wait 6");
 			GameManager.Data.AvailableHints = 4;
 			GameManager.Data.Stages.RemoveRange(24, 4);
 			DataManager.Save();
-		}
-		using Game later = new Game(folder);
+		});
 		Assert.Equal(4, GameManager.Data.AvailableHints);
 		Assert.Equal(28, GameManager.Data.Stages.Count);
 		Assert.Equal("Y", GameManager.Data.Stages[24].Name);
