@@ -154,6 +154,8 @@ public class TileManager : MonoBehaviour
         
         GameManager.Data.Moves = 0;
 
+        // A slide still under way is stopped, so it neither ends on the reset board nor is counted.
+        StopAllCoroutines();
         tilesUndo.Clear();
 
         if (hintObj != null) {
@@ -175,6 +177,7 @@ public class TileManager : MonoBehaviour
             }
 
 
+            iTween.Stop(_tileToHint.tile.gameObject);
             _tileToHint.tile.name = _tileToHint.name;
             _tileToHint.tile.position = _tileToHint.pos;
             _tileToHint.tile.rotation = _tileToHint.rot;
@@ -524,12 +527,12 @@ public class TileManager : MonoBehaviour
         if(GameManager.Data.IsGameOver)
             return;    
         
-        // In hint mode only the hinted direction is accepted, and any other move is dropped before
-        // the cooldown check. The next hint is scheduled one second later so the slide can start
-        // first.
+        // In hint mode only the hinted tile in the hinted direction is accepted once the cooldown
+        // is over, and any other move is dropped. The next hint is scheduled one second later so
+        // the slide can start first.
         if(GameManager.Data.IsHintMode) {
             
-            if (currentTile.dir == dir) {
+            if (currentTile.tile == _tile && currentTile.dir == dir && lastMoveTime < 0) {
                 
                 currentTile.tile = null;
 

@@ -60,7 +60,7 @@ public class PlayTests
 	{
 		using Game game = new Game();
 		game.Play("Level-0-2", () => { Game.Unlock("Level-0-2"); GameManager.Data.AvailableHints = 1; });
-		string hinted = game.Run("swipe 2 1 Up", "wait 1", "click hint", "wait 0.1", "show");
+		string hinted = game.Run("swipe 2 1 Up", "wait 1", "swipe 3 1 Left", "wait 0.4", "click hint", "swipe 3 2 Left", "wait 1.5", "show");
 		Assert.Equal(0, GameManager.Data.AvailableHints);
 		Assert.Equal(0, GameManager.Data.Moves);
 		Assert.EndsWith(" 2", hinted.Split('\n').First(l => l.StartsWith("ghost HorizontalTile(Clone)")));

@@ -298,6 +298,11 @@ namespace UnityEngine
             Engine.coroutines.RemoveAll(c => c.owner == this && c.name == methodName);
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.coroutines.RemoveAll(c => c.owner == this);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new Engine.Timer { owner = this, name = methodName, due = Engine.time + time });
