@@ -76,10 +76,10 @@ public class LevelSelectManager : MonoBehaviour
 				currentLevelProps = GameManager.Data.LevelProps.FindIndex ((item) => item.Name.Equals (currentLevelName));
 			}
 
-			// Levels without props get no click listener, so they stay locked.
+			// Levels without props stay locked: a click only plays the disabled sound.
 			if (currentLevelProps < 0)
 			{
-				PlaySoundLevelUnlocked ();
+				levelButton.onClick.AddListener (PlaySoundLevelUnlocked);
 			}
 			else
 			{
@@ -117,7 +117,7 @@ public class LevelSelectManager : MonoBehaviour
 
 	void PlaySoundLevelUnlocked ()
 	{
-		AudioManager.Play2D("clickDisable");
+		AudioManager.Play2D("ClickDisable");
 	}
 
 	private IEnumerator LoadSceneAsync (string scene)
@@ -151,6 +151,7 @@ public class LevelSelectManager : MonoBehaviour
 
 	void LoadLevel (string levelName)
 	{
+		if (isLoading) return;
 		GameManager.Data.GameRestarts = 0;
 		GameManager.Data.IsHintMode =false;
 		GameManager.Data.CurrentLevelName = levelName;

@@ -66,7 +66,10 @@ public class StartTests
 		Assert.Contains("text stageName: Stage A", select);
 		Assert.Contains("button Level1 unlock", select);
 		Assert.Contains("text Level16: 16", select);
-		Assert.Contains("scene LevelSelect", game.Run("click Level2", "wait 3", "show"));
+		Assert.DoesNotContain("ClickDisable", select);
+		string locked = game.Run("click Level2", "wait 3", "show");
+		Assert.Contains("scene LevelSelect", locked);
+		Assert.Contains("Sound ClickDisable", locked);
 		Assert.Contains("scene World", game.Run("click back", "wait 3", "show"));
 		Assert.Contains("scene Level1", game.Run("tap World1", "wait 1", "tap Stage-A", "wait 3", "click Level1", "wait 3", "show"));
 	}
