@@ -107,7 +107,7 @@ public class PlayerController : MonoBehaviour
 
 	void FaceToCamera(){
 		var cameraDirection = Camera.main.transform.forward;
-		transform.rotation =  Quaternion.LookRotation(cameraDirection);
+		transform.rotation =  Quaternion.LookRotation(-cameraDirection);
 	}
 
 	void CheckViewAngle(){

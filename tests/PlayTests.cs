@@ -172,7 +172,7 @@ public class PlayTests
 		Assert.Contains(" Run", game.Run("swipe 3 0 Left", "wait 1", "show"));
 		Assert.Contains(" Win", game.Run("wait 8", "show"));
 		game.Run("key F");
-		Assert.Equal(Camera.main.transform.forward, TileManager.nino.forward);
+		Assert.Equal(-Camera.main.transform.forward, TileManager.nino.forward);
 	}
 
 	[Fact]
