@@ -38,6 +38,7 @@ public class LevelsManager : MonoBehaviour
     bool isWinPanelShowed;
 
     bool blinkTimer;
+    int timerFontSize;
 
     bool isLoading;
 
@@ -98,6 +99,7 @@ public class LevelsManager : MonoBehaviour
 
     IEnumerator Start()
     {
+        timerFontSize = labels.targetTime.fontSize;
         if (!GameManager.Data.ShadowOnOff || !GameManager.Data.SupportsShadow)
         {
             GameObject.FindGameObjectWithTag("Light").GetComponent<Light>().shadows = LightShadows.None;
@@ -537,6 +539,7 @@ public class LevelsManager : MonoBehaviour
             labels.targetTime.color = Color.white;
             StopCoroutine("BlinkTimer");
             blinkTimer = false;
+            labels.targetTime.fontSize = timerFontSize;
         }
         if (panels.gameOver.activeSelf)
         {
@@ -672,6 +675,7 @@ public class LevelsManager : MonoBehaviour
                 labels.targetTime.color = Color.white;
                 StopCoroutine("BlinkTimer");
                 blinkTimer = false;
+                labels.targetTime.fontSize = timerFontSize;
             }
             tileManager.ResetTile();
             // Pending Invokes such as banner hide or help timers are cancelled first; Resume and
@@ -1110,7 +1114,7 @@ public class LevelsManager : MonoBehaviour
     void ShowWinPanel()
     {
         isWinPanelShowed = true;
-        GameManager.Data.PlayedTime += Time.time;
+        GameManager.Data.PlayedTime += Time.timeSinceLevelLoad;
         panels.win.SetActive(true);
         panels.win.GetComponent<GAui>().MoveIn();
         GameManager.Data.LevelProps[GameManager.Data.CurrentLevelPropsID].LevelComplete = true;

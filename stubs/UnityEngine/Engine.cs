@@ -30,6 +30,7 @@ namespace UnityEngine
         const double Epsilon = 1e-6;
 
         internal static double time;
+        internal static double levelLoadTime;
         internal static float frameTime = 1f / 30f;
         internal static int frameCount;
         internal static bool building;
@@ -375,6 +376,7 @@ namespace UnityEngine
         public static float deltaTime => Engine.frameTime;
         public static float smoothDeltaTime => Engine.frameTime;
         public static float time => (float)Engine.time;
+        public static float timeSinceLevelLoad => (float)(Engine.time - Engine.levelLoadTime);
         public static int frameCount => Engine.frameCount;
     }
 
@@ -494,6 +496,7 @@ namespace UnityEngine.SceneManagement
         {
             Engine.ClearScene();
             active = new Scene { name = buildList[buildIndex].name, buildIndex = buildIndex };
+            Engine.levelLoadTime = Engine.time;
             Engine.building = true;
             buildList[buildIndex].build();
             Engine.building = false;
