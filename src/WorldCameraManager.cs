@@ -476,7 +476,9 @@ public class WorldCameraManager : MonoBehaviour {
             uibuttons.music.GetComponent<Image>().sprite = icons.off;
         }
 
-        if (GameManager.Data.ShadowOnOff) {
+        if (!GameManager.Data.SupportsShadow) {
+            uibuttons.shadow.GetComponent<Image>().sprite = icons.disable;
+        } else if (GameManager.Data.ShadowOnOff) {
             uibuttons.shadow.GetComponent<Image>().sprite = icons.on;
         } else {
             uibuttons.shadow.GetComponent<Image>().sprite = icons.off;
