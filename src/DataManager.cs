@@ -11,7 +11,7 @@ public static class DataManager {
 
 	public static void Load() {
 		if (PlayerPrefs.HasKey(key)) {
-			GameManager.Data = JsonUtility.FromJson<GameAA>(PlayerPrefs.GetString(key));
+			GameManager.Data = JsonUtility.FromJson<GameData>(PlayerPrefs.GetString(key));
 		}
 	}
 }

@@ -1,8 +1,8 @@
 public static class GameManager {
 
-	private static GameAA data = new GameAA();
+	private static GameData data = new GameData();
 
-	public static GameAA Data{
+	public static GameData Data{
 		get { return data; }
 		set { data = value; }
 	}

@@ -19,7 +19,7 @@ public sealed class Game : IDisposable
 	{
 		Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
-		GameManager.Data = new GameAA();
+		GameManager.Data = new GameData();
 		TileManager.path = new List<Vector3>();
 		GoogleIAB.testPays = false;
 		GoogleIAB.catalogue.Clear();

@@ -84,7 +84,7 @@ public class StartTests
 		GameManager.Data.TimeLimit = 0.1f;
 		string saved = JsonUtility.ToJson(GameManager.Data);
 		DataManager.Save();
-		GameManager.Data = new GameAA();
+		GameManager.Data = new GameData();
 		DataManager.Load();
 		Assert.Equal(saved, JsonUtility.ToJson(GameManager.Data));
 		Assert.Equal(18, GameManager.Data.Levels.Count);

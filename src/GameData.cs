@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 
 [Serializable]
-public class GameAA {
+public class GameData {
 
 	[UnityEngine.SerializeField]
 	private List<Stage> stages;
