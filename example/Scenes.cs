@@ -26,7 +26,7 @@ public static class Scenes
 		Fill(manager.audios, null);
 		manager.audios.tictac.name = "TicTac";
 		manager.oneShotPrefab = OneShot(audio.transform);
-		new GameObject("Pupul").AddComponent<Pupul>();
+		new GameObject("WorldShortcut").AddComponent<WorldShortcut>();
 		// Each entry of the level data file holds a level object's name and its TileEditor's values.
 		foreach (JObject level in JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "levels.json"))))
 			JsonConvert.PopulateObject(level.ToString(), new GameObject().AddComponent<TileEditor>());

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public class Pupul : MonoBehaviour {
+public class WorldShortcut : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
