@@ -56,9 +56,9 @@ public class LevelSelectManager : MonoBehaviour
 			string currentLevelName = "Level-" + GameManager.Data.CurrentStageID + "-" + (i + 1);
 			
 			int currentLevelProps = GameManager.Data.LevelProps.FindIndex ((item) => item.Name.Equals (currentLevelName));
-			List<Transform> starsArray = levels [i].GetComponentsInChildren<Transform> ().Cast<Transform> ().Where ((g) => g.name.Contains ("Stars")).ToList ();
+			List<Transform> starsArray = levels [i].GetComponentsInChildren<Transform> ().Where ((g) => g.name.Contains ("Stars")).ToList ();
 			Button levelButton = levels [i].GetComponentInChildren<Button> ();
-			( levelButton).GetComponentInChildren<Text> ().text = (i + 1) +"";
+			levelButton.GetComponentInChildren<Text> ().text = (i + 1) +"";
 
 			// The first level of a stage is always unlocked: props are created for it on first
 			// visit.
@@ -79,7 +79,7 @@ public class LevelSelectManager : MonoBehaviour
 			// Levels without props stay locked: a click only plays the disabled sound.
 			if (currentLevelProps < 0)
 			{
-				levelButton.onClick.AddListener (PlaySoundLevelUnlocked);
+				levelButton.onClick.AddListener (PlaySoundLevelLocked);
 			}
 			else
 			{
@@ -115,7 +115,7 @@ public class LevelSelectManager : MonoBehaviour
 		GUIAnimSystem.Instance.MoveInAll();
 	}
 
-	void PlaySoundLevelUnlocked ()
+	void PlaySoundLevelLocked ()
 	{
 		AudioManager.Play2D("ClickDisable");
 	}
