@@ -14,7 +14,7 @@ public class CameraManager : MonoBehaviour
 
     public float lookSpeed = 1f;
 
-    bool flag;
+    bool flightStarted;
 
     Vector3 camOrgPos;
 
@@ -51,11 +51,11 @@ public class CameraManager : MonoBehaviour
                 return;
             }
 
-            // flag makes the flight start only once while Update keeps running.
-            if (!flag)
+            // flightStarted makes the flight start only once while Update keeps running.
+            if (!flightStarted)
             {
                 CameraAnim();
-                flag = true;
+                flightStarted = true;
             }
         }
     }

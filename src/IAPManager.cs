@@ -255,9 +255,9 @@ public class IAPManager : MonoBehaviour {
 		FacebookAndroid.showFacebookShareDialog( shareParams );
 	}
 
-	private void FacebookShareStatus(bool flag){
+	private void FacebookShareStatus(bool shared){
 
-		if (flag) {
+		if (shared) {
 			GameManager.Data.LastTimeFacebook = System.DateTime.Now.toEpochTime();
 			GameManager.Data.AvailableHints++;
 			facebook.GetComponentInChildren<Text> ().text = "✔";

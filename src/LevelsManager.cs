@@ -653,14 +653,14 @@ public class LevelsManager : MonoBehaviour
         async.allowSceneActivation = true;
     }
 
-    void Restart(bool flag)
+    void Restart(bool inPlace)
     {
         AudioManager.Play2D("Click");
         GameManager.Data.IsHintMode = false;
         GameManager.Data.CurrentHintID = 0;
         // true restarts in place without reloading the scene, resetting timer, tiles and panels.
         // false reloads the current scene through the build-index loader.
-        if (flag)
+        if (inPlace)
         {
             buttons.hint.enabled = true;
             panels.stageLevel.SetActive(false);
@@ -862,11 +862,11 @@ public class LevelsManager : MonoBehaviour
         panels.pause.SetActive(false);
     }
 
-    void OnApplicationFocus(bool flag)
+    void OnApplicationFocus(bool hasFocus)
     {
         // Losing focus pauses only during live play, never over win, game over, completed path or
         // loading.
-        if (!flag && !GameManager.Data.IsPaused && !GameManager.Data.IsGameOver && !GameManager.Data.IsPathComplete && !panels.win.activeSelf && !isLoading)
+        if (!hasFocus && !GameManager.Data.IsPaused && !GameManager.Data.IsGameOver && !GameManager.Data.IsPathComplete && !panels.win.activeSelf && !isLoading)
         {
             Pause();
         }

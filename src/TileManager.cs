@@ -497,12 +497,12 @@ public class TileManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A true flag spawns the character stored in nino, and false spawns the one stored in nina.
+    /// A true isNino spawns the character stored in nino, and false spawns the one stored in nina.
     /// Both are static, so the last level built overwrites them.
     /// </summary>
-    private void InstantiateCharacter(bool flag, Vector3 pos, Vector3 dir) {
+    private void InstantiateCharacter(bool isNino, Vector3 pos, Vector3 dir) {
         GameObject _obj = null;
-        if (flag) {
+        if (isNino) {
             _obj = PoolManager.Pools["Characters"].Spawn("Nino_Halloween", pos, Quaternion.identity);
             nino = _obj.transform;
         } else {
@@ -794,22 +794,22 @@ public class TileManager : MonoBehaviour
         
         NextTileManager[] _tiles = GetComponentsInChildren<NextTileManager>();
 
-        bool flag = false;
+        bool onPath = false;
         foreach (NextTileManager _tile in _tiles) {
 
-            flag = false;
+            onPath = false;
             // Path points and tile positions are rounded to whole numbers before comparing, so
             // that tween leftovers do not stop a tile on the path from being kept.
             for (int j = 0; j < path.Count; j++) {
 
                 if (Mathf.RoundToInt(path[j].x) == Mathf.RoundToInt(_tile.transform.position.x))
                     if (Mathf.RoundToInt(path[j].z) == Mathf.RoundToInt(_tile.transform.position.z)) {
-                        flag = true;
+                        onPath = true;
                         break;
                     }
             }
 
-            if (flag)
+            if (onPath)
                 continue;
 
             Hashtable args = new Hashtable();

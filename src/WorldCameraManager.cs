@@ -419,8 +419,8 @@ public class WorldCameraManager : MonoBehaviour {
     /// HideMenu(false) hides the menu but keeps taps live, which Update uses when a world is
     /// picked.
     /// </summary>
-    private void HideMenu(bool flag) {
-        panelIsActive = flag;
+    private void HideMenu(bool blockTaps) {
+        panelIsActive = blockTaps;
         panels.top.SetActive(false);
         panels.bottom.SetActive(false);
         panels.startHere.SetActive(false);
