@@ -2,14 +2,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Persistent audio player: _audio carries world background music and by-name effects, _audio2
+/// Persistent audio player: _audio carries world background music and by-name effects, _loopAudio
 /// carries one looping effect at a time. Static members let other scripts play sounds without a
 /// reference.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
 
-    private static AudioSource _audio, _audio2;
+    private static AudioSource _audio, _loopAudio;
     private static AudioManager instance;
 
     public GameObject oneShotPrefab;
@@ -50,7 +50,7 @@ public class AudioManager : MonoBehaviour
         instance = this;
 
         _audio = gameObject.AddComponent<AudioSource>();
-        _audio2 = gameObject.AddComponent<AudioSource>();
+        _loopAudio = gameObject.AddComponent<AudioSource>();
     }
 
     /// <summary>
@@ -185,18 +185,18 @@ public class AudioManager : MonoBehaviour
         {
             case "Sea":
                 {
-                    _audio2.clip = instance.audios.sea;
+                    _loopAudio.clip = instance.audios.sea;
                     break;
                 }
             case "Walk":
                 {
-                    _audio2.clip = instance.audios.walk;
+                    _loopAudio.clip = instance.audios.walk;
                     break;
                 }
         }
 
-        _audio2.loop = true;
-        _audio2.Play();
+        _loopAudio.loop = true;
+        _loopAudio.Play();
     }
 
     /// <summary>
@@ -206,8 +206,8 @@ public class AudioManager : MonoBehaviour
     {
         if (!instance) return;
 
-        _audio2.clip = null;
-        _audio2.Stop();
+        _loopAudio.clip = null;
+        _loopAudio.Stop();
     }
 
     /// <summary>

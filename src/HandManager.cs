@@ -33,18 +33,18 @@ public class HandManager : MonoBehaviour
     {
         transform.position = levels[index].from;
 
-        Hashtable lt = new Hashtable();
-        lt["position"] = levels[index].to;
+        Hashtable move = new Hashtable();
+        move["position"] = levels[index].to;
         // Position and fade share one speed and both loop, so the hand fades out as it reaches the
         // target and restarts visible at from.
-        lt["looptype"] = iTween.LoopType.loop;
-        lt["speed"] = 1f;
-        iTween.MoveTo(this.gameObject, lt);
+        move["looptype"] = iTween.LoopType.loop;
+        move["speed"] = 1f;
+        iTween.MoveTo(this.gameObject, move);
 
-        Hashtable lt8 = new Hashtable();
-        lt8["a"] = 0f;
-        lt8["looptype"] = iTween.LoopType.loop;
-        lt8["speed"] = 1f;
-        iTween.ColorTo(this.gameObject, lt8);
+        Hashtable fade = new Hashtable();
+        fade["a"] = 0f;
+        fade["looptype"] = iTween.LoopType.loop;
+        fade["speed"] = 1f;
+        iTween.ColorTo(this.gameObject, fade);
     }
 }

@@ -41,13 +41,13 @@ public class PlayerController : MonoBehaviour
 		// being queued on later frames.
 		if (GameManager.Data.TheyCanMove && !isMoving && !isFinish)
 		{
-			var tr = new List<Vector3>(TileManager.path);
+			var walkPath = new List<Vector3>(TileManager.path);
 			// Both players walk the same shared path list; Nina gets a reversed copy so the two
 			// start at opposite ends and walk toward each other.
 			if(controller.type == PlayerType.Nina)
-				tr.Reverse();
+				walkPath.Reverse();
 				
-			transform.DOPath(tr.ToArray(),7).SetLookAt(0.01f,new Vector3(0,0,1)).OnComplete(()=>{Finish();});
+			transform.DOPath(walkPath.ToArray(),7).SetLookAt(0.01f,new Vector3(0,0,1)).OnComplete(()=>{Finish();});
 			isMoving = true;
 			AudioManager.PlayLoop2D("Walk");
 		}

@@ -52,7 +52,7 @@ public class HintTileState {
  
 public class TileManager : MonoBehaviour
 { 
-    private float xtemp, ytemp;
+    private float xtemp, ztemp;
  
     private List<TileData> tiles;
     public float tileSpeed = 0.5f;
@@ -206,7 +206,7 @@ public class TileManager : MonoBehaviour
         // Still tiles are never added to tilesToHint, so hints must point at movable tiles.
         currentTile.tile = 
             tilesToHint[tilesToHint.FindIndex(
-                index => index.tileID == currentTile.tileID)].tile;
+                item => item.tileID == currentTile.tileID)].tile;
         
         // The ghost is a copy of the hinted tile with every component except Transform removed.
         // The loop below then makes its renderers half-transparent, and it ping-pongs one unit in
@@ -331,7 +331,7 @@ public class TileManager : MonoBehaviour
         // and the number after the first dash in the level name must be above 0. Each eligible
         // tile has a 3% chance.
         bool randomHint = !_tile.hasStar && !_tile.still && _tile.type != TileType.Empty && !isHintObjectCreated && !GameManager.Data.IsHintMode
-            && GameManager.Data.Levels[GameManager.Data.CurrentLevelID].Hints.FindIndex(index => index.tileID == tileID) != -1
+            && GameManager.Data.Levels[GameManager.Data.CurrentLevelID].Hints.FindIndex(item => item.tileID == tileID) != -1
             // added a clause to avoid the hint spwaning on the first normal level
             && int.Parse(GameManager.Data.CurrentLevelName.Split('-')[1]) > 0
             && !GameManager.Data.LevelProps[GameManager.Data.CurrentLevelPropsID].LevelComplete
@@ -575,13 +575,13 @@ public class TileManager : MonoBehaviour
                             // slot takes that spot at once while the tile is still moving toward
                             // the old slot position.
                             xtemp = _tile.position.x;
-                            ytemp = _tile.position.z;
+                            ztemp = _tile.position.z;
 
 
                             iTween.MoveTo(_tile.gameObject, slots[i].position, tileSpeed);
                             // The slot is put back at y = 0, whatever height the tile had, so the
                             // grid is treated as flat.
-                            slots[i].position = new Vector3(xtemp, 0, ytemp);
+                            slots[i].position = new Vector3(xtemp, 0, ztemp);
 
                             break;
                         }
@@ -601,11 +601,11 @@ public class TileManager : MonoBehaviour
                             StartCoroutine(LastMove(_tile, slots[i]));
 
                             xtemp = _tile.position.x;
-                            ytemp = _tile.position.z;
+                            ztemp = _tile.position.z;
                             
                             iTween.MoveTo(_tile.gameObject, slots[i].position, tileSpeed);
                            
-                            slots[i].position = new Vector3(xtemp, 0, ytemp);
+                            slots[i].position = new Vector3(xtemp, 0, ztemp);
 
                             break;
                         }
@@ -625,10 +625,10 @@ public class TileManager : MonoBehaviour
                             StartCoroutine(LastMove(_tile, slots[i]));
 
                             xtemp = _tile.position.x;
-                            ytemp = _tile.position.z;
+                            ztemp = _tile.position.z;
                         
                             iTween.MoveTo(_tile.gameObject, slots[i].position, tileSpeed);
-                            slots[i].position = new Vector3(xtemp, 0, ytemp);
+                            slots[i].position = new Vector3(xtemp, 0, ztemp);
 
                             break;
                         }
@@ -648,10 +648,10 @@ public class TileManager : MonoBehaviour
                             StartCoroutine(LastMove(_tile, slots[i]));
 
                             xtemp = _tile.position.x;
-                            ytemp = _tile.position.z;
+                            ztemp = _tile.position.z;
 
                             iTween.MoveTo(_tile.gameObject, slots[i].position, tileSpeed);
-                            slots[i].position = new Vector3(xtemp, 0, ytemp);
+                            slots[i].position = new Vector3(xtemp, 0, ztemp);
 
                             break;
                         }
