@@ -104,8 +104,8 @@ public void ReceiveMove(Transform _tile)
 
 		// Re-arming the check delays path tracing 0.1 s after the last move so tiles can settle
 		// before neighbours are raycast.
-		CancelInvoke("CheckMath");
-		Invoke("CheckMath",0.1f);
+		CancelInvoke("CheckPath");
+		Invoke("CheckPath",0.1f);
 	}
 
 	/// <summary>
@@ -139,7 +139,7 @@ public void ReceiveMove(Transform _tile)
 
 
 
-	void CheckMath(){
+	void CheckPath(){
 		// Once a path is complete, it is not traced again, so the stored path stays fixed.
 		if (GameManager.Data.IsPathComplete)
 				return;

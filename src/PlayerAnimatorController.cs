@@ -20,10 +20,10 @@ public class PlayerAnimatorController : MonoBehaviour {
 	// Update is called once per frame
     private void Update() {
 		// PlayerController is read every frame and must sit on the same GameObject.
-		NinoAnimation(playerController.PlayerStateToAnimation);
+		Animate(playerController.PlayerStateToAnimation);
 	}
 	
-    private void NinoAnimation(PlayerStateToAnimation state) {
+    private void Animate(PlayerStateToAnimation state) {
 		// Triggers fire only once per change of state; repeating them every frame would restart
 		// the animations.
 		if(actualState == state) {

@@ -91,7 +91,7 @@ public class WorldCameraManager : MonoBehaviour {
 
     private bool isLoading;
 
-    private bool justOnce;
+    private bool blocksMoved;
 
     public void Awake() {
 
@@ -381,8 +381,8 @@ public class WorldCameraManager : MonoBehaviour {
 
         // Moves blocks 0 to 5 only once per scene load, so blocks needs at least six entries
         // whenever it is not empty. Moving them again would push the layout further each time.
-        if (blocks.Length > 0 && GameManager.Data.SpendProbability.Equals("1") && !justOnce) {
-            justOnce = true;
+        if (blocks.Length > 0 && GameManager.Data.SpendProbability.Equals("1") && !blocksMoved) {
+            blocksMoved = true;
             blocks[0].localPosition -= new Vector3(0f, 320f, 0f);
             blocks[1].localPosition -= new Vector3(0f, 320f, 0f);
             blocks[2].localPosition += new Vector3(0f, 160f, 0f);
