@@ -1137,7 +1137,7 @@ public class LevelsManager : MonoBehaviour
             // Moves is an int, so this ratio is target over actual: target 20 in 20 moves gives
             // 1.0 (three stars), in 25 moves 0.8 (two stars), in 30 moves about 0.67 (one star).
             // With zero moves the float division gives infinity, which counts as three stars.
-            float percent = ((float)GameManager.Data.Levels[GameManager.Data.CurrentLevelID].TargetMoves / (float)GameManager.Data.Moves);
+            float percent = ((float)GameManager.Data.Levels[GameManager.Data.CurrentLevelID].TargetMoves / GameManager.Data.Moves);
             if (percent >= 1.0f)
             {
                 // The three-star branch writes Stars outright, while the two- and one-star

@@ -211,7 +211,7 @@ public class TileManager : MonoBehaviour
         // The ghost is a copy of the hinted tile with every component except Transform removed.
         // The loop below then makes its renderers half-transparent, and it ping-pongs one unit in
         // the hinted direction.
-        hintObj = Instantiate(currentTile.tile.gameObject, currentTile.tile.position, currentTile.tile.rotation) as GameObject;
+        hintObj = Instantiate(currentTile.tile.gameObject, currentTile.tile.position, currentTile.tile.rotation);
 
         Component[] components = hintObj.GetComponents<Component>();
 

@@ -610,7 +610,7 @@ public class WorldCameraManager : MonoBehaviour {
                         } else {
                             r.material.SetColor("_Color", new Color(0.27f, 0.64f, 1.0f, 1f));
 
-                            GameObject fx = Instantiate(buttonFX, Vector3.zero, Quaternion.identity) as GameObject;
+                            GameObject fx = Instantiate(buttonFX, Vector3.zero, Quaternion.identity);
                             fx.transform.parent = button;
                             fx.transform.localPosition = new Vector3(0f, 0.2f, 0f);
                             fx.transform.localRotation = Quaternion.identity;
