@@ -678,11 +678,11 @@ public class TileManager : MonoBehaviour
 
         AudioManager.Play2D("TileSlide");
         
-        UndoMove tempTile = new UndoMove();
-        tempTile.tile = _tile;
-        tempTile.tilePos = _tile.position;
-        tempTile.slot = slot;
-        tempTile.slotPos = slot.position;
+        UndoMove undoMove = new UndoMove();
+        undoMove.tile = _tile;
+        undoMove.tilePos = _tile.position;
+        undoMove.slot = slot;
+        undoMove.slotPos = slot.position;
 
         
         // Only after the slide time has passed is the move recorded and counted. If the game ended
@@ -693,7 +693,7 @@ public class TileManager : MonoBehaviour
             yield break;
         }
 
-        tilesUndo.Add(tempTile);
+        tilesUndo.Add(undoMove);
 
         UpdateTiles(_tile);
     }
